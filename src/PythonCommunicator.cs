@@ -1,0 +1,44 @@
+using AsyncIO;
+using NetMQ;
+using NetMQ.Sockets;
+using UnityEngine;
+
+/// <summary>
+/// Sends the ball position and reads two servo values back, in strict request/reply order.
+/// </summary>
+public class PythonCommunicator : RunAbleThread
+{
+    public CommunicationManager communicationManager;
+
+    protected override void Run()
+    {
+        ForceDotNet.Force(); // this line is needed to prevent unity freeze after one use, not sure why yet
+        using (RequestSocket client = new RequestSocket())
+        {
+            client.Connect("tcp://localhost:5555");
+            
+            string msg = null;
+            string gotMessage = null;
+            bool b = false;
+            while (Running)
+            {
+                msg = communicationManager.GetBallPosition();
+                // Retries until sent, but gives up if Running goes false.
+                while (Running) // TRY send
+                {
+                    if (client.TrySendFrame(msg)) break;
+                }
+                while (Running)
+                {
+                    b = client.TryReceiveFrameString(out gotMessage);
+                    if (b) break;
+                }
+
+                // Skipped when stopping mid-wait, so no stale string gets parsed.
+                if (b) communicationManager.MoveServos(gotMessage);
+            }
+        }
+
+        NetMQConfig.Cleanup(); // this line is needed to prevent unity freeze after one use, not sure why yet
+    }
+}
