@@ -14,6 +14,8 @@ public class Ballance : MonoBehaviour
     public ServoControllerModule servoController;
     public PIDControllerModule pidController;
     public PIDOptimizer pidOptimizer;
+    // Turns on the gain search; off keeps the default gains.
+    public bool optimizePID;
 
     private Camera mainCam;
     // Start is called before the first frame update
@@ -21,6 +23,7 @@ public class Ballance : MonoBehaviour
     {
         servoController = new ServoControllerModule();
         pidController = new PIDControllerModule();
+        if (optimizePID) pidOptimizer = new PIDOptimizer(this);
 
         mainCam = Camera.main;
     }
@@ -61,6 +64,7 @@ public class Ballance : MonoBehaviour
         ballPosition = boardController.GetBallPosition();
         pidController.setActualValue(ballPosition);
         pidController.doupdate(timeStep);
+        if (optimizePID) pidOptimizer.doupdate(timeStep);
         ballPosition_previous = ballPosition;
 
         servoController.moveServo(0, Mathf.RoundToInt(pidController.servo.x));

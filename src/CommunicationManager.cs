@@ -22,6 +22,13 @@ public class CommunicationManager : MonoBehaviour
         _communicator.Start();
     }
 
+    private void FixedUpdate()
+    {
+        SetBallPosition(boardController.GetBallPosition());
+        Vector2Int s = GetServos();
+        boardController.MoveServos(s.x, s.y);
+    }
+
     public void SetBallPosition(Vector2 pos)
     {
         lock (threadLocker)

@@ -2,7 +2,8 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Keeps the last awoken instance as a static entry point and collects callbacks under a lock.
+/// Keeps the last awoken instance as a static entry point, collects callbacks under a lock and runs
+/// them in Update.
 /// </summary>
 public class InvokePump : MonoBehaviour
 {
@@ -23,5 +24,16 @@ public class InvokePump : MonoBehaviour
         {
             _callbacks += callback;
         }
+    }
+
+    private void Update()
+    {
+        Action callbacks;
+        lock (_lock)
+        {
+            callbacks = _callbacks;
+            _callbacks = null;
+        }
+        if (callbacks != null) callbacks();
     }
 }
