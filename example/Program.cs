@@ -93,8 +93,11 @@ public static class Program
             line += "  servos (" + servo.x + ", " + servo.y + ")";
         }
         line += string.Format(CultureInfo.InvariantCulture, "  angles ({0:0.00}, {1:0.00}, {2:0.00})", a.x, a.y, a.z);
-        Vector3 k = s.ballance != null ? s.ballance.pidController.GetKPID() : Vector3.zero;
-        if (s.ballance != null && s.ballance.optimizePID) line += "  gains (" + k.x + ", " + k.y + ", " + k.z + ")";
+        if (s.ballance != null && s.ballance.optimizePID)
+        {
+            Vector3 k = s.ballance.pidController.GetKPID();
+            line += "  gains (" + k.x + ", " + k.y + ", " + k.z + ")";
+        }
         return line;
     }
 

@@ -68,16 +68,4 @@ public class PythonLinkTests : IDisposable
         Assert.Contains("Sending Hello", log.ToString());
         Assert.Contains("Received 0 0", log.ToString());
     }
-
-    [Fact]
-    public void BallPositionIsSentAsXSpaceYAndServoRepliesAreStoredSwapped()
-    {
-        CommunicationManager c = new GameObject("Communication").AddComponent<CommunicationManager>();
-        c.SetBallPosition(new Vector2(0.25f, 0.75f));
-        Assert.Equal("0.2500 0.7500", c.GetBallPosition());
-        c.MoveServos("12 34");
-        Assert.Equal(new Vector2Int(34, 12), c.GetServos());
-        c.MoveServos("x 34");
-        Assert.Equal(new Vector2Int(34, 0), c.GetServos());
-    }
 }

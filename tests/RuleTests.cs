@@ -4,7 +4,8 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// The rules the balance job rests on: PID output, servo rate limit, board angles.
+/// The rules the jobs rest on: PID output, servo rate limit, board angles, the Python link's
+/// strings.
 /// </summary>
 public class RuleTests : System.IDisposable
 {
@@ -67,5 +68,17 @@ public class RuleTests : System.IDisposable
         Assert.InRange(s.board.GetBallPosition().x, 0.49f, 0.51f);
         s.ball.transform.position = new Vector3(1, 0.02f, 0);
         Assert.Equal(new Vector2(-666, -666), s.board.GetBallPosition());
+    }
+
+    [Fact]
+    public void BallPositionIsSentAsXSpaceYAndServoRepliesAreStoredSwapped()
+    {
+        CommunicationManager c = new GameObject("Communication").AddComponent<CommunicationManager>();
+        c.SetBallPosition(new Vector2(0.25f, 0.75f));
+        Assert.Equal("0.2500 0.7500", c.GetBallPosition());
+        c.MoveServos("12 34");
+        Assert.Equal(new Vector2Int(34, 12), c.GetServos());
+        c.MoveServos("x 34");
+        Assert.Equal(new Vector2Int(34, 0), c.GetServos());
     }
 }

@@ -30,8 +30,9 @@ namespace UnityEngine
             }
             Time.time = (float)time;
             foreach (MonoBehaviour b in Enabled(scene)) Send(b, "Update");
-            if (Camera.main != null)
-                foreach (MonoBehaviour b in Enabled(new[] { Camera.main.gameObject })) Send(b, "OnPostRender");
+            Camera main = Camera.main;
+            if (main != null)
+                foreach (MonoBehaviour b in Enabled(new[] { main.gameObject })) Send(b, "OnPostRender");
         }
 
         /// <summary>

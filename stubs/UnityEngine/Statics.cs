@@ -10,7 +10,7 @@ namespace UnityEngine
         public static float timeScale = 1;
 
         /// <summary>
-        /// Game time at the start of this frame, kept by the Player.
+        /// Game time at the end of the frame being played, kept by the Player.
         /// </summary>
         public static float time { get; internal set; }
     }
