@@ -62,7 +62,8 @@ public class Ballance : MonoBehaviour
         }
 
         ballPosition = boardController.GetBallPosition();
-        pidController.setActualValue(ballPosition);
+        // The off-view marker -666 is no reading: the last smoothed position stands.
+        if (ballPosition.x != -666) pidController.setActualValue(ballPosition);
         pidController.doupdate(timeStep);
         if (optimizePID) pidOptimizer.doupdate(timeStep);
         ballPosition_previous = ballPosition;

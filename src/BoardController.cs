@@ -55,7 +55,7 @@ public class BoardController : MonoBehaviour
         Vector2 pos = mainCamera.WorldToViewportPoint(ball.transform.position);
         // Small jitter that mimics measurement noise.
         pos += Random.insideUnitCircle * 0.005f;
-        if (pos.x > 1 || pos.y > 1 || pos.y < 0)
+        if (pos.x > 1 || pos.x < 0 || pos.y > 1 || pos.y < 0)
         {
             // Off-view positions are reported as -666 so the control side can spot them.
             pos = new Vector2(-666, -666);

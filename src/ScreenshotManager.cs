@@ -90,7 +90,8 @@ public class ScreenshotManager : MonoBehaviour
         rectPos.x = Mathf.Clamp(rectPos.x, 0, Screen.width-resolution.x-1);
         rectPos.y = Mathf.Clamp(rectPos.y, 0, Screen.height-resolution.y-1);
 
-        dataTexture.ReadPixels(new Rect(rectPos.x, rectPos.y, resolution.x, resolution.y), 0, 0);
+        // ReadPixels counts rows from the bottom, so the top-origin crop is flipped back.
+        dataTexture.ReadPixels(new Rect(rectPos.x, Screen.height - rectPos.y - resolution.y, resolution.x, resolution.y), 0, 0);
         dataTexture.Apply();
 
         // Label uses the unclamped ball point, so it stays right after clamping.
