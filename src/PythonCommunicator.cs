@@ -18,8 +18,8 @@ public class PythonCommunicator : RunAbleThread
             client.Connect("tcp://localhost:5555");
             
             string msg = null;
-            string gotMessage = null;
-            bool b = false;
+            string reply = null;
+            bool gotReply = false;
             while (Running)
             {
                 msg = communicationManager.GetBallPosition();
@@ -30,12 +30,12 @@ public class PythonCommunicator : RunAbleThread
                 }
                 while (Running)
                 {
-                    b = client.TryReceiveFrameString(out gotMessage);
-                    if (b) break;
+                    gotReply = client.TryReceiveFrameString(out reply);
+                    if (gotReply) break;
                 }
 
                 // Skipped when stopping mid-wait, so no stale string gets parsed.
-                if (b) communicationManager.MoveServos(gotMessage);
+                if (gotReply) communicationManager.MoveServos(reply);
             }
         }
 
