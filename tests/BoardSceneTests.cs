@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The jobs of the board scene, played as the example plays it.
+/// The board scene and its scripts, played as the example plays it.
 /// </summary>
 public class BoardSceneTests : IDisposable
 {

@@ -4,7 +4,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// The rules the jobs rest on: PID output, servo rate limit, board angles, the Python link's
+/// The rules the scenes rest on: PID output, servo rate limit, board angles, the Python link's
 /// strings.
 /// </summary>
 public class RuleTests : System.IDisposable
